@@ -1,0 +1,99 @@
+public enum AdroidActivityResultCodes {
+	/// <summary>
+	/// RESULT_OK is -1 rather than 0, and 0 means canceled.
+	/// </summary>
+	RESULT_OK = -1,
+	RESULT_CANCELED = 0,
+	RESULT_FIRST_USER = 1
+}
+
+public enum GPLogLevel {
+	VERBOSE = 0,
+	INFO = 1,
+	WARNING = 2,
+	ERROR = 3
+}
+/// <summary>
+/// This starts at 1, so the default value 0 is not a named member.
+/// </summary>
+public enum GPGameRequestType {
+	TYPE_GIFT = 1,
+	TYPE_WISH = 2
+}
+
+
+
+public enum GPConnectionState {
+	STATE_UNCONFIGURED = 0,
+	STATE_DISCONNECTED = 1,
+	STATE_CONNECTING = 2,
+	STATE_CONNECTED = 3
+}
+
+public enum GPAchievementState {
+	STATE_UNLOCKED = 0,
+	STATE_REVEALED = 1,
+	STATE_HIDDEN = 2
+}
+public enum GPAchievementType {
+	TYPE_STANDARD = 0,
+	TYPE_INCREMENTAL = 1
+}
+
+public enum GP_AppStateStatusCodes {
+	STATUS_OK = 0,
+    STATUS_INTERNAL_ERROR = 1,
+    STATUS_CLIENT_RECONNECT_REQUIRED = 2,
+    STATUS_NETWORK_ERROR_STALE_DATA = 3,
+    STATUS_NETWORK_ERROR_NO_DATA = 4,
+    STATUS_NETWORK_ERROR_OPERATION_DEFERRED = 5,
+    STATUS_NETWORK_ERROR_OPERATION_FAILED = 6,
+    STATUS_DEVELOPER_ERROR = 7,
+    /// <summary>
+    /// The codes are not contiguous. They skip 8 to 13 and jump to 2000 for write errors.
+    /// </summary>
+    STATUS_INTERRUPTED = 14,
+    STATUS_TIMEOUT = 15,
+    STATUS_WRITE_OUT_OF_DATE_VERSION = 2000,
+    STATUS_WRITE_SIZE_EXCEEDED = 2001,
+    STATUS_STATE_KEY_NOT_FOUND = 2002,
+    STATUS_STATE_KEY_LIMIT_EXCEEDED = 2003
+}
+public enum GPBoardTimeSpan {
+	/// <summary>
+	/// TODAY is 0 and ALL_TIME is 2, even though the members are declared in reverse order.
+	/// </summary>
+	ALL_TIME = 2,
+	WEEK = 1,
+	TODAY = 0
+}
+public enum GPCollectionType {
+	GLOBAL = 0,
+	FRIENDS = 1
+}
+
+public enum AN_LicenseRequestResult {
+	RESULT_LICENSED = 0,
+	RESULT_RETRY = 1,
+	RESULT_NOT_LICENSED = 2,
+	ERROR_CHECK_IN_PROGRESS = 3,
+	ERROR_INVALID_PACKAGE_NAME = 4,
+	ERROR_INVALID_PUBLIC_KEY = 5,
+	ERROR_MISSING_PERMISSION = 6,
+	ERROR_NON_MATCHING_UID = 7,
+	ERROR_NOT_MARKET_MANAGED = 8,
+	ERROR_UNKNOWN = 9
+}
+
+public enum AN_PlusBtnAnnotation {
+	ANNOTATION_NONE = 0,
+	ANNOTATION_BUBBLE = 1,
+	ANNOTATION_INLINE = 2
+}
+
+public enum AN_PlusBtnSize {
+	SIZE_SMALL = 0,
+	SIZE_MEDIUM = 1,
+	SIZE_TALL = 2,
+	SIZE_STANDARD = 3
+}
