@@ -75,9 +75,10 @@ public static class Program
     static void Press(Vector2 screenPoint)
     {
         Host.Press(screenPoint);
-        if (Camera.main == null)
+        Camera camera = Camera.main;
+        if (camera == null)
             return;
-        Vector3 world = Camera.main.ScreenToWorldPoint(screenPoint);
+        Vector3 world = camera.ScreenToWorldPoint(screenPoint);
         foreach (RowGroup row in Host.FindActive<RowGroup>())
         {
             Vector3 local = row.touchZone.InverseTransformPoint(world);

@@ -27,8 +27,9 @@ public class GameManager : MonoBehaviour
 
         // Rows are stacked from the bottom edge of the screen to above its top; the first is the
         // START row and each next one follows the chart. A row's pivot is its bottom.
-        bottomEdge = Camera.main.transform.position.y - Camera.main.orthographicSize;
-        float topEdge = bottomEdge + 2 * Camera.main.orthographicSize;
+        Camera view = Camera.main;
+        bottomEdge = view.transform.position.y - view.orthographicSize;
+        float topEdge = bottomEdge + 2 * view.orthographicSize;
         RowGroup lastRow = null;
         for (float y = bottomEdge; y < topEdge; y += lastRow.keyGroup.localScale.y)
         {

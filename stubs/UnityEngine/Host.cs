@@ -41,7 +41,7 @@ namespace UnityEngine
             frameCount++;
             // What a Start makes is started in the same frame.
             List<MonoBehaviour> fresh;
-            while ((fresh = FindActive<MonoBehaviour>().FindAll(b => !b.started && Live(b))).Count > 0)
+            while ((fresh = FindActive<MonoBehaviour>().FindAll(b => !b.started)).Count > 0)
                 foreach (MonoBehaviour behaviour in fresh)
                     if (!behaviour.started && Live(behaviour))
                     {
