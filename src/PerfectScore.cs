@@ -18,6 +18,7 @@ public class PerfectScore : MonoBehaviour
 
         Vector3 pos = text.transform.position;
         pos.y += 0.5f;
+        text.transform.DOMoveY(pos.y, timeMove);
 
         // Reset to opaque instantly, then fade out over timeMove (0.5 s), so reuse restarts
         // visible.

@@ -96,7 +96,7 @@ public class SongsManager : MonoBehaviour {
     if (GameProgress.Instance.notes >= songItem.songData.songModel.cost) {
       GameProgress.Instance.notes -= songItem.songData.songModel.cost;
       var songProgress = new SongProgress();
-      songProgress.bestScore = songItem.songData.notes.Length;
+      songProgress.bestScore = 0;
       songProgress.numStar = 0;
       songProgress.songName = songItem.songData.songModel.songName;
       GameProgress.Instance.listSong.Add(songProgress);

@@ -33,12 +33,15 @@ public class SoundManager : MonoBehaviour
 
     void Awake()
     {
-        // A duplicate destroys itself, but execution continues, so it still loads songs and sounds
-        // for the object being destroyed.
+        // A duplicate destroys itself and stops here, so the shared sound object and the ids the
+        // instance holds stay as they are.
         if (instance == null)
             instance = this;
         else if (instance != this)
+        {
             Destroy(gameObject);
+            return;
+        }
 
         DontDestroyOnLoad(gameObject);
 

@@ -24,6 +24,13 @@ public class MenuTests : GameTest
         Assert.Single(Host.FindActive<SoundManager>());
         Run("click Play", "show");
         Assert.NotNull(Active<SongsManager>());
+
+        // A scene holding its own copy leaves the shared player, and the ids it gave, alone.
+        first.playSound("c4_b");
+        Host.RegisterScene("Copy", () => new GameObject("SoundManager").AddComponent<SoundManager>());
+        Host.LoadScene("Copy");
+        first.playSound("c4_b");
+        Assert.Equal("Resources/Sounds/c4_b.ogg", AudioCenter.played.Last());
     }
 
     [Fact]
