@@ -113,13 +113,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
         }
 
-        internal static bool InScene(GameObject go)
-        {
-            Transform t = go.transform;
-            while (t.parentTransform is not null)
-                t = t.parentTransform;
-            return roots.Contains(t.gameObject);
-        }
+        internal static bool InScene(GameObject go) => roots.Contains(go.transform.root.gameObject);
 
         static bool Live(MonoBehaviour behaviour) => behaviour != null && behaviour.gameObject.activeInHierarchy && InScene(behaviour.gameObject);
 

@@ -102,13 +102,8 @@ namespace UnityEngine
                 MarkDestroyed(child.gameObject);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            Transform t = (target as GameObject ?? ((Component)target).gameObject).transform;
-            while (t.parentTransform is not null)
-                t = t.parentTransform;
-            t.gameObject.kept = true;
-        }
+        public static void DontDestroyOnLoad(Object target) =>
+            (target as GameObject ?? ((Component)target).gameObject).transform.root.gameObject.kept = true;
     }
 
     public class GameObject : Object
@@ -176,6 +171,8 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent => parentTransform;
+
+        public Transform root => parentTransform is null ? this : parentTransform.root;
 
         public int childCount => children.Count;
 
