@@ -54,11 +54,11 @@ public class RowGroup : MonoBehaviour
         int randomIndex =  UnityEngine.Random.Range(0, 4);
         int enabledIndex = -1;
         if(lastRow!=null ) {
-            foreach (int lastTooltipIndex in lastRow.listIndexEnabled)
+            foreach (int lastIndex in lastRow.listIndexEnabled)
             {
                 // Shifting by one lane keeps this row off the lanes the previous row used. For
                 // TWO, the paired lane two steps away is also kept off them.
-                if (randomIndex == lastTooltipIndex || ((randomIndex + 2) % 4 == lastTooltipIndex &&  rowType == RowType.TWO))
+                if (randomIndex == lastIndex || ((randomIndex + 2) % 4 == lastIndex &&  rowType == RowType.TWO))
                 {
                     randomIndex = (randomIndex + 1) % 4;
                 }
@@ -135,9 +135,9 @@ public class RowGroup : MonoBehaviour
 
     public void OnTouch(Vector2 touchPos)
     {
-        int touchType = PosToIndex(touchPos);
-        Debug.Log(touchType);
-        if (listIndexRemain.Contains(touchType))
+        int touchIndex = PosToIndex(touchPos);
+        Debug.Log(touchIndex);
+        if (listIndexRemain.Contains(touchIndex))
         {
             if (rowType == RowType.START)
             {
@@ -175,13 +175,13 @@ public class RowGroup : MonoBehaviour
 
             if (rowType <= RowType.LONG8)
             {
-                keys[touchType].StartTouchLong();
+                keys[touchIndex].StartTouchLong();
             }
             else
             {
-                keys[touchType].GetComponent<Key>().SetType(Key.KeyType.DONE);
+                keys[touchIndex].GetComponent<Key>().SetType(Key.KeyType.DONE);
             }
-            listIndexRemain.Remove(touchType);
+            listIndexRemain.Remove(touchIndex);
 
             if (IsComplete())
             {
@@ -190,8 +190,8 @@ public class RowGroup : MonoBehaviour
         }
         else if (!IsComplete() && GameManager.Instance.startMove)
         {
-            keys[touchType].GetComponent<Key>().SetType(Key.KeyType.RED);
-            keys[touchType].GetComponent<Key>().SetType(Key.KeyType.FLASH);
+            keys[touchIndex].GetComponent<Key>().SetType(Key.KeyType.RED);
+            keys[touchIndex].GetComponent<Key>().SetType(Key.KeyType.FLASH);
 
             GameManager.Instance.GameOver();
         }
