@@ -169,10 +169,10 @@ public class SoundManager : MonoBehaviour
         if (!GameManager.Instance.isEndlessRun)
         {
             // Stars fall at thirds of the note count: with 30 notes, at indexes 10, 20 and 29.
-            int oneDtree = currentSong.notes.Length / 3;
-            if (playIndex == oneDtree)
+            int oneThird = currentSong.notes.Length / 3;
+            if (playIndex == oneThird)
                 StartCoroutine(GameUIManager.instance.ShowStar(1));
-            else if (playIndex == oneDtree * 2)
+            else if (playIndex == oneThird * 2)
                 StartCoroutine(GameUIManager.instance.ShowStar(2));
             else if (playIndex == currentSong.notes.Length - 1)
                 StartCoroutine(GameUIManager.instance.ShowStar(3));
@@ -276,7 +276,7 @@ public class SoundManager : MonoBehaviour
 
     public void loadSound(string soundName)
     {
-        int soundId = (int)soundObj.Call<int>("loadSound", "Resources/Sounds/" + soundName + ".ogg");
+        int soundId = soundObj.Call<int>("loadSound", "Resources/Sounds/" + soundName + ".ogg");
         audioDict[soundName] = soundId;
     }
 
@@ -288,15 +288,15 @@ public class SoundManager : MonoBehaviour
         {
             // Seconds until lives are full, minus time already passed since the last life gain.
             // Example: 2 missing lives at 300 s each with 100 s elapsed gives 500.
-            int x = (Constant.MAX_LIVE - GameProgress.Instance.lives) * Constant.TIME_INCREASE_LIVE;
+            int timeToFull = (Constant.MAX_LIVE - GameProgress.Instance.lives) * Constant.TIME_INCREASE_LIVE;
 
             var timeSpan = DateTime.UtcNow - new DateTime(1970, 1, 1);
-            double currentTime = timeSpan.TotalSeconds - GameProgress.Instance.lastTimeIncLive;
-            x = x - (int)currentTime;
+            double elapsedTime = timeSpan.TotalSeconds - GameProgress.Instance.lastTimeIncLive;
+            timeToFull = timeToFull - (int)elapsedTime;
             // Under 10 seconds falls back to 500 seconds so the reminder is not fired immediately.
-            if (x < 10)
-                x = 500;
-            UM_NotificationController.Instance.ScheduleLocalNotification("Touch Piano", "Your enegry has refilled in Touch Piano. Let's dance now!", x);
+            if (timeToFull < 10)
+                timeToFull = 500;
+            UM_NotificationController.Instance.ScheduleLocalNotification("Touch Piano", "Your enegry has refilled in Touch Piano. Let's dance now!", timeToFull);
             // A second, randomly worded reminder is scheduled for a fixed later time regardless of
             // lives.
             UM_NotificationController.Instance.ScheduleLocalNotification("Touch Piano", Constant.REMIND_SENTENCES[Random.Range(0, Constant.REMIND_SENTENCES.Length)], Constant.TIME_REMIND);
