@@ -17,10 +17,10 @@ public class Key : MonoBehaviour
     /// <summary>
     /// Also shows or hides the first child object together with the color change.
     /// </summary>
-    public void SetStar(bool isStart)
+    public void SetStar(bool isStar)
     {
-        transform.GetChild(0).gameObject.SetActive(isStart);
-        this.GetComponent<SpriteRenderer>().color = isStart ? new Color(35 / 255f, 161 / 255f, 0.97f, 1f) : Color.black;
+        transform.GetChild(0).gameObject.SetActive(isStar);
+        this.GetComponent<SpriteRenderer>().color = isStar ? new Color(35 / 255f, 161 / 255f, 0.97f, 1f) : Color.black;
     }
 
     public void ResetLongEffect()
@@ -119,9 +119,9 @@ public class Key : MonoBehaviour
 
                 // Pulses to transparent and back for six 0.4 s half-cycles, then restores
                 // lastColor. The assignment after the switch sets the starting color first.
-                Color longColor = this.GetComponent<SpriteRenderer>().color;
-                longColor.a = 0;
-                this.GetComponent<SpriteRenderer>().DOColor(longColor, .4f)
+                Color fadeColor = this.GetComponent<SpriteRenderer>().color;
+                fadeColor.a = 0;
+                this.GetComponent<SpriteRenderer>().DOColor(fadeColor, .4f)
                 .SetLoops(6, LoopType.Yoyo).OnComplete(() =>
                 {
                     this.GetComponent<SpriteRenderer>().color = lastColor;
