@@ -133,11 +133,11 @@ public class GameProgress {
         string encrypStr = PlayerPrefs.GetString(Constant.PREF_GAMEPROGRESS, string.Empty);
         string jsonString = Decrypt(encrypStr);
         Debug.Log("Load: " + jsonString);
-        GameProgress player1 = JsonConvert.DeserializeObject<GameProgress>(jsonString);
+        GameProgress loadedProgress = JsonConvert.DeserializeObject<GameProgress>(jsonString);
         // Deserializing to null keeps the current instance.
-        if (player1 != null)
+        if (loadedProgress != null)
         {
-            instance = player1;
+            instance = loadedProgress;
         }
     }
 
