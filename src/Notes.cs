@@ -19,7 +19,6 @@ public class Notes : MonoBehaviour {
 		// The previous play faded the image to 0, so the alpha is set back to 1 at once before the
 		// new fade.
 		lostNote.GetComponent<Image> ().DOFade (1, 0f);
-		lostNote.GetComponent<Image> ().DOFade (1, 0f);
 
 		// The note is moved back up by the same 0.7 so each later play starts from its original
 		// spot.
